@@ -1,0 +1,239 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Runtime.InteropServices;
+using CommonTypesParms;
+
+
+
+namespace ImageProcessing
+{
+    public class AutoLocateIR
+    {
+        // width and height of the image we are analyzing
+        int width = 0;
+        int height = 0;
+        // stride is the number of pixel rows in bytes.  Each row may be padded so it may make the stride
+        // longer than width * height
+        int stride = 0;
+
+        // true if the images is grescale (if false then the image is color
+        bool greyscale = false;
+
+        // size of the blur matrix
+        int blurCell = 0;
+
+        // buffer for blurred images
+        double[] pixelAverageBuffer = null;
+
+        // init a timer for profiling
+        TestTimer ts = new TestTimer();
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public AutoLocateIR()
+        {
+        }
+
+
+
+        /// <summary>
+        /// Initialize the width, height and offset.
+        /// </summary>
+        /// <param name="imageB">The image to analyze.</param>
+        private void Initialize(Bitmap imageB)
+        {
+            // This caches the size of the latest image. Blur and search loops use these values,
+            // not the bitmap.
+            width = imageB.Width;
+            height = imageB.Height;
+
+            if (imageB.PixelFormat == PixelFormat.Format16bppGrayScale)
+                greyscale = true;
+            else
+                greyscale = false;
+
+            
+            // agorithm for Stride taken from MSDN C# library.
+            int mod;
+            if (greyscale == false)  // color
+                mod = (int)Math.Ceiling((double)width * 3 / 4);
+            else
+                mod = (int)Math.Ceiling((double)width / 4); // greyscale
+
+            // Worked example for colour: width 10 gives ceil(10*3/4) = 8, so stride is 32. This
+            // value is only stored. The pixel loops use map.Stride.
+            stride = mod * 4;
+
+            // One double per pixel with no row padding, indexed as y * width + x.
+            pixelAverageBuffer = new double[width * height];
+
+        }
+
+
+
+        /// <summary>
+        /// Box-averages a square of blurCellSize by blurCellSize pixels around each interior pixel
+        /// into pixelAverageBuffer. Border pixels, and pixels skipped below, keep their earlier
+        /// buffer value.
+        /// </summary>
+        private void ImageBlurCalculations(Bitmap b, int blurCellSize)
+        {
+            if (blurCellSize < 1)
+                return;
+
+            IntPtr ptr = (IntPtr)0;
+
+
+            // Worked example: a cell size of 5 gives a half-width of 2. An even size such as 4
+            // rounds down to 1, giving a 3x3 window while still dividing by 16.
+            blurCell = (blurCellSize - 1) / 2;
+            int count, offset, xx, yy, xxx, yyy, sum, count2;
+            int bytesPerPixel = 3; // 3 is 24 bit color and 4 is 32 bit color
+            count = offset = xx = yy = xxx = yyy = sum =  count2 = 0;
+
+            BitmapData map = b.LockBits(new Rectangle(0, 0, width, height),
+                                 ImageLockMode.ReadOnly,
+                                 b.PixelFormat);
+            ptr = map.Scan0;
+
+            if (b.PixelFormat == System.Drawing.Imaging.PixelFormat.Format32bppRgb)
+                bytesPerPixel = 4;
+
+
+            for (yy = blurCell; yy < height - blurCell; yy++)
+            {
+                for (xx = blurCell; xx < width - blurCell; xx++)
+                {
+                    // When blurring is active, pixels whose own channels sum to zero are left
+                    // unaveraged, which saves work on black background.
+                    if (blurCell > 0) // then skip blurred pixels that are balck
+                    {
+                        if (!greyscale)
+                        {
+                            offset = yy * map.Stride + xx * bytesPerPixel;
+                            count = Marshal.ReadByte(ptr, offset);
+                            if (offset - 1 >= 0) count = count + Marshal.ReadByte(ptr, offset - 1);
+                             if (offset - 2 >= 0) count = count + Marshal.ReadByte(ptr, offset - 2);
+                            // For colour, the sum is of the byte at the pixel offset and the two
+                            // bytes before it.
+                            if (count == 0)
+                             continue;
+                        }
+                        else // greyscale
+                        {
+                            offset = yy * map.Stride + xx;
+                            if (Marshal.ReadByte(ptr, offset) == 0)
+                             continue;
+                        }
+                    }
+
+
+                    sum = 0;
+                    for (yyy = -blurCell; yyy <= blurCell; yyy++)
+                    {
+                        for (xxx = -blurCell; xxx <= blurCell; xxx++)
+                        {
+                            if (!greyscale)
+                            {
+                                offset = (yy + yyy) * map.Stride + (xx + xxx) * bytesPerPixel;
+
+                                sum = sum + Marshal.ReadByte(ptr, offset);
+                                if (offset - 1 >= 0) sum = sum + Marshal.ReadByte(ptr, offset - 1);
+                                if (offset - 2 >= 0) sum = sum + Marshal.ReadByte(ptr, offset - 2);
+                            }
+                            else // greyscale
+                            {
+                                offset = (yy + yyy) * map.Stride + xx + xxx;
+                                sum = sum + Convert.ToInt32(Marshal.ReadByte(ptr, offset));
+
+                            }
+                        }
+                    }
+
+                    count2 = yy * width + xx;
+                    if (count2 < width * height)
+                        pixelAverageBuffer[yy * width + xx] = sum / (blurCellSize * blurCellSize);
+
+                }
+            }
+
+            b.UnlockBits(map);
+
+
+        }
+
+
+        /// <summary>
+        /// Analyse an image and find the center point of a laser spot.
+        /// </summary>
+        /// <param name="threshold">Used to thresh pixels that are less bright than this value.</param>
+        /// <param name="centerX">The center x co-ordinate of the laser spot.</param>
+        /// <param name="centerY">The center y co-ordinate of the laser spot.</param>
+        /// <param name="highestAverageValue">The highest of all the average values of all the matrices.</param>
+        /// <returns>The number of points found.</returns>
+        private int FindLaserCenter(double threshold, out int centerX, out int centerY, out double highestAverageValue)
+        {
+            
+             // Centroid search over the blurred buffer. Every pixel strictly above the threshold
+             // gets equal weight, not weighted by brightness.
+             double xxx = 0, yyy = 0;
+            int count = 0;
+
+            centerX = centerY = 0;
+            highestAverageValue = 0.0;
+            xxx = yyy = count = 0;
+
+ 
+             double dx=0f,dy=0f;
+             dx = 0.0f;
+             dy = 0.0f;
+            
+            double val;
+            int x=0, y=0, offset = 0;
+            for (y = blurCell; y < height - blurCell; y++)
+            {
+                for (x = blurCell; x < width - blurCell; x++)
+                {
+                    offset = y * width + x;   // for average buffer, 1 BYPE PER PIXEL, NO STRIDE
+                    if (offset < width * height)
+                        val = (double)pixelAverageBuffer[offset];
+                    else
+                        val = 0.0;
+
+                    if (val > threshold)
+                    {
+                        ++count;
+                        xxx += x;
+                        yyy += y;
+                        if (val > highestAverageValue)
+                            highestAverageValue = val;
+                    }
+
+                }
+            }
+
+            // With no pixel above the threshold, the centre is reported as (0, 0). Callers must
+            // check the returned count, not the coordinates.
+            if (count > 0)
+            {
+             dx = xxx / (double) count;
+                      dy = yyy / (double) count;
+                     
+                    // The cast truncates toward zero, so a mean of 12.9 becomes 12.
+                    centerX = (int) dx;
+                    centerY = (int) dy;
+                   
+             
+            }
+            else
+            {
+                centerX = 0;
+                centerY = 0;
+            }
+
+            return count;
+        }
+    }
+}
