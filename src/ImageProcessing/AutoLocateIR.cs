@@ -235,5 +235,23 @@ namespace ImageProcessing
 
             return count;
         }
+
+
+        /// <summary>
+        /// Locate the center of a laser spot in an image.
+        /// </summary>
+        /// <param name="b">The image to analyze.</param>
+        /// <param name="blurCellSize">The size of the square blur matrix.</param>
+        /// <param name="threshold">Used to thresh pixels that are less bright than this value.</param>
+        /// <param name="x">The center x co-ordinate of the laser spot.</param>
+        /// <param name="y">The center y co-ordinate of the laser spot.</param>
+        /// <param name="highestAverageValue">The highest of all the average values of all the matrices.</param>
+        /// <returns>The number of points found.</returns>
+        public int LocateLaserInImage(Bitmap b, int blurCellSize, double threshold, out int x, out int y, out double highestAverageValue)
+        {
+            Initialize(b);
+            ImageBlurCalculations(b, blurCellSize);
+            return FindLaserCenter(threshold, out x, out y, out highestAverageValue);
+        }
     }
 }
