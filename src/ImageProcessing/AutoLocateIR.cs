@@ -87,7 +87,7 @@ namespace ImageProcessing
 
 
             // Worked example: a cell size of 5 gives a half-width of 2. An even size such as 4
-            // rounds down to 1, giving a 3x3 window while still dividing by 16.
+            // rounds down to 1, giving a 3x3 window, and the sum is divided by its 9 pixels.
             blurCell = (blurCellSize - 1) / 2;
             int count, offset, xx, yy, xxx, yyy, sum, count2;
             int bytesPerPixel = 3; // 3 is 24 bit color and 4 is 32 bit color
@@ -98,7 +98,7 @@ namespace ImageProcessing
                                  b.PixelFormat);
             ptr = map.Scan0;
 
-            if (b.PixelFormat == System.Drawing.Imaging.PixelFormat.Format32bppRgb)
+            if (Image.GetPixelFormatSize(b.PixelFormat) == 32)
                 bytesPerPixel = 4;
 
 
@@ -114,10 +114,9 @@ namespace ImageProcessing
                         {
                             offset = yy * map.Stride + xx * bytesPerPixel;
                             count = Marshal.ReadByte(ptr, offset);
-                            if (offset - 1 >= 0) count = count + Marshal.ReadByte(ptr, offset - 1);
-                             if (offset - 2 >= 0) count = count + Marshal.ReadByte(ptr, offset - 2);
-                            // For colour, the sum is of the byte at the pixel offset and the two
-                            // bytes before it.
+                            count = count + Marshal.ReadByte(ptr, offset + 1);
+                             count = count + Marshal.ReadByte(ptr, offset + 2);
+                            // For colour, the sum is of the pixel's three colour bytes.
                             if (count == 0)
                              continue;
                         }
@@ -140,8 +139,8 @@ namespace ImageProcessing
                                 offset = (yy + yyy) * map.Stride + (xx + xxx) * bytesPerPixel;
 
                                 sum = sum + Marshal.ReadByte(ptr, offset);
-                                if (offset - 1 >= 0) sum = sum + Marshal.ReadByte(ptr, offset - 1);
-                                if (offset - 2 >= 0) sum = sum + Marshal.ReadByte(ptr, offset - 2);
+                                sum = sum + Marshal.ReadByte(ptr, offset + 1);
+                                sum = sum + Marshal.ReadByte(ptr, offset + 2);
                             }
                             else // greyscale
                             {
@@ -154,7 +153,7 @@ namespace ImageProcessing
 
                     count2 = yy * width + xx;
                     if (count2 < width * height)
-                        pixelAverageBuffer[yy * width + xx] = sum / (blurCellSize * blurCellSize);
+                        pixelAverageBuffer[yy * width + xx] = sum / ((2 * blurCell + 1) * (2 * blurCell + 1));
 
                 }
             }

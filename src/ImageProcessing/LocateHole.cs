@@ -94,7 +94,7 @@ namespace ImageProcessing
             ptr = map.Scan0;
 
             int bytesPerPixel = 3; // 3 is 24 bit color and 4 is 32 bit color
-            if (b.PixelFormat == System.Drawing.Imaging.PixelFormat.Format32bppRgb)
+            if (Image.GetPixelFormatSize(b.PixelFormat) == 32)
                 bytesPerPixel = 4;
             // For 16-bit RGB formats, the bytes are averaged raw rather than unpacked into
             // channels.
@@ -105,11 +105,11 @@ namespace ImageProcessing
 
 
             // initialize greyscale data
-            if (pixelData == null)
+            if (pixelData == null || pixelData.GetLength(0) != b.Width || pixelData.GetLength(1) != b.Height)
                 pixelData = new int[b.Width,b.Height];
 
-            // The divisor counts only bytes actually read. At offset 0, only one byte is
-            // available, so the first pixel uses a divisor of 1 or 2.
+            // The divisor counts the pixel's own colour bytes read: 3, or 2 for the 16-bit
+            // formats. A 32-bit pixel's fourth byte (alpha) is not read.
             int samples = 0;
             for (y = 0; y < b.Height; y++)
             {
@@ -120,8 +120,8 @@ namespace ImageProcessing
                         samples = 1;
                         offset = y * map.Stride + x * bytesPerPixel;
                         count = Marshal.ReadByte(ptr, offset);
-                        if (offset - 1 >= 0) { count = count + Marshal.ReadByte(ptr, offset - 1); samples++; }
-                        if (offset - 2 >= 0) { count = count + Marshal.ReadByte(ptr, offset - 2); samples++; }
+                        count = count + Marshal.ReadByte(ptr, offset + 1); samples++;
+                        if (bytesPerPixel > 2) { count = count + Marshal.ReadByte(ptr, offset + 2); samples++; }
 
                         // Worked example: bytes 30, 60 and 90 give 180 / 3 = 60.
                         pixelData[x, y] = count  / samples;
@@ -194,10 +194,9 @@ namespace ImageProcessing
                         i++;
                     }
 
-                    // This walks the same diagonal as the loop above, so pixels off the centre are
-                    // counted twice. Radius 3 gives 5 + 4 + 2 + 2 = 13 samples.
+                    // This walks the other diagonal. Radius 3 gives 5 + 4 + 2 + 2 = 13 samples.
                     j = radius - 2;
-                    i = radius - 2;
+                    i = 2 - radius;
                     while (j >= 2 - radius)
                     {
                         if (j != 0)
@@ -206,7 +205,7 @@ namespace ImageProcessing
                             samples++;
                         }
                         j--;
-                        i--;
+                        i++;
                     }
 
 
