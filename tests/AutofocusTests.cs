@@ -23,7 +23,8 @@ namespace Tests
             Assert.True(Measure(Frames.Grey(640, 480, (x, y) => Math.Min(255, Math.Abs(x % 32 - 16) * 32)), out ramp, out brightness));
             Assert.True(sharp > ramp);
 
-            Assert.True(Measure(Frames.Grey(640, 480, (x, y) => 100), out flat, out brightness));
+            // flat over the focus area of focusconfig.xml, x 220 to 419 and y 140 to 339, and black around it
+            Assert.True(Measure(Frames.Grey(640, 480, (x, y) => x >= 220 && x < 420 && y >= 140 && y < 340 ? 100 : 0), out flat, out brightness));
             Assert.Equal(0f, flat);
             Assert.Equal(100f, brightness);
         }
@@ -33,6 +34,12 @@ namespace Tests
         {
             float afValue, brValue;
             Assert.False(Measure(Frames.Grey(320, 240, (x, y) => 100), out afValue, out brValue));
+
+            // initialized again for a frame that is too small
+            Autofocus autofocus = new Autofocus();
+            autofocus.Initialize(640, 480);
+            autofocus.Initialize(320, 240);
+            Assert.False(autofocus.FindAFBrightness(Frames.Grey(320, 240, (x, y) => 100), out afValue, out brValue));
         }
     }
 }

@@ -53,6 +53,7 @@ namespace VideoControl
         /// </summary>
         public void Initialize(int width, int height)
         {
+            bInit = false;
             string filePath = "focusconfig.xml";
 
             // The file name has no directory, so it is looked up in the process's current working
@@ -104,12 +105,12 @@ namespace VideoControl
                  return;
 
             // calculate the number of rows to iterate through horizontal lines
-            matrix.rows = 1 + (matrix.areaHeight / matrix.skiplines);
+            matrix.rows = 1 + ((matrix.areaHeight - 1) / matrix.skiplines);
 
             // calculate the number of rows to iterate through vertical lines
-            matrix.cols = 1 + (matrix.areaWidth / matrix.skiplines);
+            matrix.cols = 1 + ((matrix.areaWidth - 1) / matrix.skiplines);
 
-            // Worked example: a height of 200 with skiplines 10 gives rows = 1 + 200/10 = 21. A
+            // Worked example: a height of 200 with skiplines 10 gives rows = 1 + 199/10 = 20. A
             // skiplines of zero throws DivideByZeroException on the lines just above this check.
             if (matrix.rows < 2 || matrix.cols < 2)
                 return;
@@ -122,7 +123,7 @@ namespace VideoControl
                     matrix.LinesHoriz[i] = new AFLine();
 
                 matrix.LinesHoriz[i].x0 = matrix.areaX0;
-                matrix.LinesHoriz[i].y0 = matrix.areaY0 + ((i - 1) * matrix.skiplines);
+                matrix.LinesHoriz[i].y0 = matrix.areaY0 + (i * matrix.skiplines);
                 matrix.LinesHoriz[i].Line = new byte[matrix.areaWidth];
             }
 
@@ -133,7 +134,7 @@ namespace VideoControl
                 if (matrix.LinesVert[i] == null)
                     matrix.LinesVert[i] = new AFLine();
 
-                matrix.LinesVert[i].x0 = matrix.areaX0 + ((i - 1) * matrix.skiplines);
+                matrix.LinesVert[i].x0 = matrix.areaX0 + (i * matrix.skiplines);
                 matrix.LinesVert[i].y0 = matrix.areaY0;
                 matrix.LinesVert[i].Line = new byte[matrix.areaHeight];
             }
