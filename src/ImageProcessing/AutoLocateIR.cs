@@ -83,15 +83,15 @@ namespace ImageProcessing
             if (blurCellSize < 1)
                 return;
 
-            IntPtr ptr = (IntPtr)0;
+            IntPtr ptr;
 
 
             // Worked example: a cell size of 5 gives a half-width of 2. An even size such as 4
             // rounds down to 1, giving a 3x3 window, and the sum is divided by its 9 pixels.
             blurCell = (blurCellSize - 1) / 2;
-            int count, offset, xx, yy, xxx, yyy, sum, count2;
+            int count, offset, x, y, dx, dy, sum, bufferIndex;
             int bytesPerPixel = 3; // 3 is 24 bit color and 4 is 32 bit color
-            count = offset = xx = yy = xxx = yyy = sum =  count2 = 0;
+            count = offset = x = y = dx = dy = sum =  bufferIndex = 0;
 
             BitmapData map = b.LockBits(new Rectangle(0, 0, width, height),
                                  ImageLockMode.ReadOnly,
@@ -102,9 +102,9 @@ namespace ImageProcessing
                 bytesPerPixel = 4;
 
 
-            for (yy = blurCell; yy < height - blurCell; yy++)
+            for (y = blurCell; y < height - blurCell; y++)
             {
-                for (xx = blurCell; xx < width - blurCell; xx++)
+                for (x = blurCell; x < width - blurCell; x++)
                 {
                     // When blurring is active, pixels whose own channels sum to zero are left
                     // unaveraged, which saves work on black background.
@@ -112,7 +112,7 @@ namespace ImageProcessing
                     {
                         if (!greyscale)
                         {
-                            offset = yy * map.Stride + xx * bytesPerPixel;
+                            offset = y * map.Stride + x * bytesPerPixel;
                             count = Marshal.ReadByte(ptr, offset);
                             count = count + Marshal.ReadByte(ptr, offset + 1);
                              count = count + Marshal.ReadByte(ptr, offset + 2);
@@ -122,7 +122,7 @@ namespace ImageProcessing
                         }
                         else // greyscale
                         {
-                            offset = yy * map.Stride + xx;
+                            offset = y * map.Stride + x;
                             if (Marshal.ReadByte(ptr, offset) == 0)
                              continue;
                         }
@@ -130,13 +130,13 @@ namespace ImageProcessing
 
 
                     sum = 0;
-                    for (yyy = -blurCell; yyy <= blurCell; yyy++)
+                    for (dy = -blurCell; dy <= blurCell; dy++)
                     {
-                        for (xxx = -blurCell; xxx <= blurCell; xxx++)
+                        for (dx = -blurCell; dx <= blurCell; dx++)
                         {
                             if (!greyscale)
                             {
-                                offset = (yy + yyy) * map.Stride + (xx + xxx) * bytesPerPixel;
+                                offset = (y + dy) * map.Stride + (x + dx) * bytesPerPixel;
 
                                 sum = sum + Marshal.ReadByte(ptr, offset);
                                 sum = sum + Marshal.ReadByte(ptr, offset + 1);
@@ -144,16 +144,16 @@ namespace ImageProcessing
                             }
                             else // greyscale
                             {
-                                offset = (yy + yyy) * map.Stride + xx + xxx;
-                                sum = sum + Convert.ToInt32(Marshal.ReadByte(ptr, offset));
+                                offset = (y + dy) * map.Stride + x + dx;
+                                sum = sum + Marshal.ReadByte(ptr, offset);
 
                             }
                         }
                     }
 
-                    count2 = yy * width + xx;
-                    if (count2 < width * height)
-                        pixelAverageBuffer[yy * width + xx] = sum / ((2 * blurCell + 1) * (2 * blurCell + 1));
+                    bufferIndex = y * width + x;
+                    if (bufferIndex < width * height)
+                        pixelAverageBuffer[bufferIndex] = sum / ((2 * blurCell + 1) * (2 * blurCell + 1));
 
                 }
             }
@@ -177,18 +177,12 @@ namespace ImageProcessing
             
              // Centroid search over the blurred buffer. Every pixel strictly above the threshold
              // gets equal weight, not weighted by brightness.
-             double xxx = 0, yyy = 0;
+             double sumX = 0, sumY = 0;
             int count = 0;
 
             centerX = centerY = 0;
             highestAverageValue = 0.0;
-            xxx = yyy = count = 0;
 
- 
-             double dx=0f,dy=0f;
-             dx = 0.0f;
-             dy = 0.0f;
-            
             double val;
             int x=0, y=0, offset = 0;
             for (y = blurCell; y < height - blurCell; y++)
@@ -197,15 +191,15 @@ namespace ImageProcessing
                 {
                     offset = y * width + x;   // for average buffer, 1 BYPE PER PIXEL, NO STRIDE
                     if (offset < width * height)
-                        val = (double)pixelAverageBuffer[offset];
+                        val = pixelAverageBuffer[offset];
                     else
                         val = 0.0;
 
                     if (val > threshold)
                     {
                         ++count;
-                        xxx += x;
-                        yyy += y;
+                        sumX += x;
+                        sumY += y;
                         if (val > highestAverageValue)
                             highestAverageValue = val;
                     }
@@ -217,12 +211,9 @@ namespace ImageProcessing
             // check the returned count, not the coordinates.
             if (count > 0)
             {
-             dx = xxx / (double) count;
-                      dy = yyy / (double) count;
-                     
                     // The cast truncates toward zero, so a mean of 12.9 becomes 12.
-                    centerX = (int) dx;
-                    centerY = (int) dy;
+                    centerX = (int) (sumX / count);
+                    centerY = (int) (sumY / count);
                    
              
             }

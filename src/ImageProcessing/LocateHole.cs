@@ -56,7 +56,7 @@ namespace ImageProcessing
                 greyscale = false;
 
             // initialize histogram
-            for (int i = 0; i < 256; i++)
+            for (int i = 0; i < histogramData.Length; i++)
                 histogramData[i] = 0;
 
 
@@ -129,7 +129,7 @@ namespace ImageProcessing
                     else // greyscale
                     {
                         offset = y * map.Stride + x;
-                        pixelData[x, y] = Convert.ToInt32(Marshal.ReadByte(ptr, offset));
+                        pixelData[x, y] = Marshal.ReadByte(ptr, offset);
 
                     }
                 }
@@ -232,15 +232,10 @@ namespace ImageProcessing
         /// <returns>The number of points found.</returns>
         private int FindHoleCenter(int radius, int minThreshold, int maxThreshold, out int centerX, out int centerY, out double highestAverageValue)
         {
-            double count = 0, xxx = 0, yyy = 0;
+            double count = 0, sumX = 0, sumY = 0;
 
             centerX = centerY = 0;
             highestAverageValue = 0.0;
-            xxx = yyy = count = 0;
-
-            double dx=0f,dy=0f;
-            dx = 0f;
-            dy = 0f;
 
             double val;
             int x=0, y=0, offset = 0;
@@ -251,7 +246,7 @@ namespace ImageProcessing
                 {
                     offset = y * width + x;   // for average buffer, 1 BYPE PER PIXEL, NO STRIDE
                     if (offset < width * height)
-                        val = (double)pixelAverageBuffer[offset];
+                        val = pixelAverageBuffer[offset];
                     else
                         val = 0.0;
 
@@ -260,8 +255,8 @@ namespace ImageProcessing
                     if (val >= minThreshold && val <= maxThreshold)                  
                     {
                         ++count;
-                        xxx += x;
-                        yyy += y;
+                        sumX += x;
+                        sumY += y;
                         if (val > highestAverageValue)
                             highestAverageValue = val;
                     }
@@ -273,11 +268,8 @@ namespace ImageProcessing
             // return value.
             if (count > 0)
             {
-                    dx = xxx / count;
-                    dy = yyy / count;
-                     
-                    centerX = (int)dx;
-                    centerY = (int)dy;
+                    centerX = (int)(sumX / count);
+                    centerY = (int)(sumY / count);
                    
             }
             else
@@ -303,7 +295,6 @@ namespace ImageProcessing
         /// <returns>The number of points found.</returns>
         public int LocateHoleInImage(Bitmap b, int approxRadius, int minPixelValue, int maxPixelValue, out int x, out int y,out double highestAverageValue)
         {
-            int result = 0;
             x = y = 0;
             highestAverageValue = 0.0;
  
@@ -324,33 +315,27 @@ namespace ImageProcessing
                 FindThresholds(ref minPixelValue, ref maxPixelValue);
 
                 int pixelsBelowOrOnMax, pixelsBelowOrOnMin;
-                float newVal1, newVal2;
                 // The thresholds from FindThresholds are used as histogram indices, so they must
                 // lie between 0 and 255.
                 pixelsBelowOrOnMax = histogramData[maxPixelValue];
                 pixelsBelowOrOnMin = histogramData[minPixelValue];
-                newVal1 = newVal2 = 0.0f;
 
                 if (oldMin == -1 && oldMax != -1)
                 {
                     // Worked example: max 100 with 20% of the pixels counted at 100 gives min =
                     // 100 - 20 = 80.
-                    newVal1 = maxPixelValue - ((float)maxPixelValue * (float)pixelsBelowOrOnMax / (float)(width * height));
-                    minPixelValue = (int)newVal1;
+                    minPixelValue = (int)(maxPixelValue - ((float)maxPixelValue * pixelsBelowOrOnMax / (width * height)));
                 }
                 else if (oldMin != -1 && oldMax == -1)
                 {
                     // Worked example: min 50 with 10% of the pixels counted at 50 gives max = 50 +
                     // 5 = 55. When both inputs are -1, the FindThresholds results are used
                     // unchanged.
-                    newVal2 = minPixelValue + ((float)minPixelValue * (float)pixelsBelowOrOnMin / (float)(width * height));
-                    maxPixelValue = (int)newVal2;
+                    maxPixelValue = (int)(minPixelValue + ((float)minPixelValue * pixelsBelowOrOnMin / (width * height)));
                 }
             }
 
-            result = FindHoleCenter(approxRadius, minPixelValue, maxPixelValue, out x, out y,out highestAverageValue);
-
-            return result;
+            return FindHoleCenter(approxRadius, minPixelValue, maxPixelValue, out x, out y,out highestAverageValue);
         }
     }
 }

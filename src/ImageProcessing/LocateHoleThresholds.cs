@@ -28,7 +28,7 @@ namespace ImageProcessing
             }
 
             // make the histogram cumulative
-            for (i = 1; i < 256; i++)
+            for (i = 1; i < histogramData.Length; i++)
                 histogramData[i] += histogramData[i - 1];
 
             if (minThreshold == -1)
