@@ -78,9 +78,7 @@ namespace VideoControl
             catch
             {
                 f.Close();
-                string s = "{0}: Problem reading XML file [{1}].";
-                string exceptionString = String.Format(s,"Autofocus",filePath);
-                throw new Exception(exceptionString);
+                throw new Exception(String.Format("{0}: Problem reading XML file [{1}].","Autofocus",filePath));
             }
 
             // Values from the XML replace the defaults even if the checks below then reject the
@@ -179,7 +177,7 @@ namespace VideoControl
             afValue = brValue = 0.0f;
 
 
-            int i, j, s, x;
+            int i, j, s, y;
             float diff = 0.0f;
             float diff2 = 0.0f;
             totValAF = totValBR = 0.0;
@@ -211,10 +209,10 @@ namespace VideoControl
             {
                 totValBR += matrix.LinesVert[j].Line[0];
 
-                for (x = 1; x < matrix.areaHeight; x++)
+                for (y = 1; y < matrix.areaHeight; y++)
                 {
-                    totValBR += matrix.LinesVert[j].Line[x];
-                    diff = matrix.LinesVert[j].Line[x] - matrix.LinesVert[j].Line[x - 1];
+                    totValBR += matrix.LinesVert[j].Line[y];
+                    diff = matrix.LinesVert[j].Line[y] - matrix.LinesVert[j].Line[y - 1];
                     if (diff != 0)
                     {
                         diff2 = diff * diff;
@@ -229,7 +227,7 @@ namespace VideoControl
             if (numSamples == 0)
                 totValAF = 0.0;
             else
-                totValAF = totValAF / (double)numSamples;
+                totValAF = totValAF / numSamples;
 
             // This is the RMS of the non-zero steps. For example, steps of 3 and 4 give
             // sqrt((9+16)/2), which is about 3.54, in grey levels.
@@ -244,7 +242,7 @@ namespace VideoControl
 
 
         /// <summary>
-        /// Populate the LinesHorix and LinesVert arrays with greyscale values of the pixels in the
+        /// Populate the LinesHoriz and LinesVert arrays with greyscale values of the pixels in the
         /// captured image.
         /// </summary>
         public void GetGreyLines()
@@ -272,14 +270,13 @@ namespace VideoControl
                 for (i = 0; i < matrix.areaWidth; i++)
                 {
                     // get the rgb intensity values
-                    rr = Marshal.ReadByte(ptr, p);
-                    // The byte order in memory is B, G, R. An equal-weight average does not depend
-                    // on that order.
+                    // The byte order in memory is B, G, R.
+                    bb = Marshal.ReadByte(ptr, p);
                     gg = Marshal.ReadByte(ptr, p + 1);
-                    bb = Marshal.ReadByte(ptr, p + 2);
+                    rr = Marshal.ReadByte(ptr, p + 2);
 
                     // convert to grey scale and assign value to the array of intensity values
-                    val = Convert.ToInt32(((rr + gg + bb) / 3));
+                    val = (rr + gg + bb) / 3;
                     matrix.LinesHoriz[j].Line[i] = (byte)val;
 
                     // move to the next pixel
@@ -297,12 +294,12 @@ namespace VideoControl
                 for (j = 0; j < matrix.areaHeight; j++)
                 {
                     // get the rgb intensity values
-                    rr = Marshal.ReadByte(ptr, p);
+                    bb = Marshal.ReadByte(ptr, p);
                     gg = Marshal.ReadByte(ptr, p + 1);
-                    bb = Marshal.ReadByte(ptr, p + 2);
+                    rr = Marshal.ReadByte(ptr, p + 2);
 
                     // convert to grey scale and assign value to the array of intensity values
-                    val = Convert.ToInt32(((rr + gg + bb) / 3));
+                    val = (rr + gg + bb) / 3;
                     matrix.LinesVert[i].Line[j] = (byte)val;
 
                     // move to the next pixel
@@ -310,8 +307,7 @@ namespace VideoControl
                 }
             }
            }
-            catch(Exception e){
-                string s = e.Message;
+            catch(Exception){
             }
             
             // The bitmap must be unlocked on every path, or later use of it fails.
